@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class BaseComponentData
 {
     public string name;
-    [NonSerialized] public string markRecv;
+    public string markRecv;
 }
 
 [Serializable]
@@ -18,16 +18,26 @@ public class BaseRequestData : BaseComponentData
     public string ip;
     public string port;
     public string delay;
+    /// <summary>
+    /// Stored as a bool here, though it is handed to the serial sender as text.
+    /// </summary>
     public bool togHex;
     public string command;
 }
 
+/// <summary>
+/// Saved field layout of a UDP send panel; field names must match the JSON keys.
+/// </summary>
 [Serializable]
 public class RemoteCloseCpmponentJsonData : BaseRequestData
 {
 
 }
 
+/// <summary>
+/// Field names are the JSON keys in saved serial port setups; renaming one makes older files load
+/// it as empty.
+/// </summary>
 [Serializable]
 public class SerialPortCpmponentJsonData : BaseRequestData
 {
@@ -44,6 +54,9 @@ public class SocketCpmponentJsonData : BaseRequestData
 
 }
 
+/// <summary>
+/// The command field holds the wake-on-LAN target address.
+/// </summary>
 [Serializable]
 public class WOLComponentJsonData : BaseComponentData
 {
@@ -52,6 +65,9 @@ public class WOLComponentJsonData : BaseComponentData
     public string command;
 }
 
+/// <summary>
+/// Command keeps the raw "tag-seconds&amp;..." chain text.
+/// </summary>
 [Serializable]
 public class MultipleInstructionCpmponentData : BaseComponentData
 {
@@ -64,6 +80,9 @@ public class MultipleInstructionCpmponentData : BaseComponentData
 
 #region tags
 
+/// <summary>
+/// Serializable wrapper so a tag list can be read with a JSON utility that needs an object root.
+/// </summary>
 [Serializable]
 public class TagJsonData
 {

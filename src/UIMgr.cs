@@ -61,6 +61,7 @@ public class UIMgr : UnitySingleton<UIMgr>
         // File names must look like "x-TypeName_y.json"; the text between the first '-' and the
         // next '_' picks the prefab and script.
         FileInfo[] infos = directory.GetFiles("*.json");
+        System.Array.Sort(infos, (a, b) => string.CompareOrdinal(a.Name, b.Name));
         int componentCount=0;
         for (int i = 0; i < infos.Length; i++)
         {

@@ -193,7 +193,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
             UdpClient udpClient = isAutoGetIpForMac ? new UdpClient() : new UdpClient(udpIpEndPoint);
 
             //端口号指定为9090
-            udpClient.Connect(IPAddress.Broadcast, 9090);
+            udpClient.Connect(IPAddress.Parse(Singleton<XmlConfigManager>.Instance.GetString("mac_broadcast_ip")), 9090);
 
             //魔术包长度102字节
             byte[] dataByte = new byte[102];

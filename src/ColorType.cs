@@ -1,0 +1,12 @@
+/// <summary>
+/// Rich-text colour names for CustomTextAttribute.ChangeColor.
+/// </summary>
+public enum ColorType
+{
+    red,
+    yellow,
+    cyan,
+    green,
+    magenta,
+    orange
+}
