@@ -28,6 +28,9 @@ namespace UnityEngine
         /// <summary>Scene objects that are active in the hierarchy, roots first.</summary>
         internal static IEnumerable<GameObject> Live() => roots.ToList().SelectMany(r => r.transform.Walk(true));
 
+        /// <summary>The components of type T on those objects, as a list that outlives changes to the scene.</summary>
+        internal static List<T> LiveComponents<T>() => Live().SelectMany(g => g.components).OfType<T>().ToList();
+
         /// <summary>Calls a message by name on the behaviour's own type, logging what it throws.</summary>
         internal static void Send(MonoBehaviour behaviour, string method, object arg = null)
         {
@@ -74,7 +77,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.time += FrameTime;
-            foreach (MonoBehaviour behaviour in Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour behaviour in LiveComponents<MonoBehaviour>())
             {
                 if (!behaviour.gameObject.activeInHierarchy) continue;
                 if (!behaviour.started)
@@ -157,7 +160,7 @@ namespace UnityEngine
                 }
                 Run(FrameTime);
             }
-            foreach (MonoBehaviour behaviour in Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour behaviour in LiveComponents<MonoBehaviour>())
             {
                 Send(behaviour, "OnApplicationQuit");
             }

@@ -30,7 +30,7 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object =>
-            Engine.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            Engine.LiveComponents<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object
