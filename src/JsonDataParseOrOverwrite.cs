@@ -81,7 +81,7 @@ public class JsonDataParseOrOverwrite
     /// <returns></returns>
     public static T GetWebJsonData<T>(string url)
     {
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         webRequest.SendWebRequest();
         while (!webRequest.isDone) ;
 

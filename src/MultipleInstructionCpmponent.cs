@@ -56,13 +56,12 @@ public class MultipleInstructionCpmponent : MonoBehaviour
         List<GameObject> needSendCommandsObjs = new List<GameObject>();
         List<string> needSendCommands = new List<string>();
         List<float> needSendDelays = new List<float>();
-        for (int i = 0; i < allSecondSerials.Count; i++)
+        // The outer loop walks the command text, so sends are queued in the order written there.
+        for (int j = 0; j < allCommand.Count; j++)
         {
-            string markStr = allSecondSerials[i].transform.Find("tag").GetComponent<InputField>().text;
-            // The outer loop walks components, so sends are queued in panel order, not in the
-            // order written in the command text.
-            for (int j = 0; j < allCommand.Count; j++)
+            for (int i = 0; i < allSecondSerials.Count; i++)
             {
+                string markStr = allSecondSerials[i].transform.Find("tag").GetComponent<InputField>().text;
                 // 12-10.0 
                 if (allCommand[j].Contains("-"))
                 {

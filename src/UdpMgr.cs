@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -16,7 +17,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
     private Socket udpHandle;
 
     private Thread receiveHandle;
-    private Queue<string> udpMessage;
+    private ConcurrentQueue<string> udpMessage;
 
     public Action<string> onMessageChangHandle;
 
@@ -24,7 +25,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
 
     void Start()
     {
-        udpMessage = new Queue<string>();
+        udpMessage = new ConcurrentQueue<string>();
 
         //配置文件信息
         XmlConfigManager config = Singleton<XmlConfigManager>.Instance;
@@ -190,7 +191,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
             bool isAutoGetIpForMac = Singleton<XmlConfigManager>.Instance.GetBool("mac_local_ip_isAutoGet");
             //本地发送udp的ip+端口
             IPEndPoint udpIpEndPoint = new IPEndPoint(IPAddress.Parse(Singleton<XmlConfigManager>.Instance.GetString("mac_local_ip")), Singleton<XmlConfigManager>.Instance.GetInt("mac_local_port"));
-            UdpClient udpClient = isAutoGetIpForMac ? new UdpClient() : new UdpClient(udpIpEndPoint);
+            using UdpClient udpClient = isAutoGetIpForMac ? new UdpClient() : new UdpClient(udpIpEndPoint);
 
             //端口号指定为9090
             udpClient.Connect(IPAddress.Parse(Singleton<XmlConfigManager>.Instance.GetString("mac_broadcast_ip")), 9090);
@@ -230,7 +231,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
     {
 
         //将0-9a-f的字符转换位byte类型的数字
-        if(hexString.Contains("-"))
+        if(hexString.Contains("-") || hexString.Contains(" "))
         {
             hexString = hexString.Replace("-", "");
             hexString = hexString.Replace(" ", "");

@@ -112,7 +112,7 @@ public class PanelTests
     }
 
     [Fact]
-    public void MultipleInstructionFiresTaggedPanelsInPanelOrderWithChainedDelays()
+    public void MultipleInstructionFiresTaggedPanelsInCommandOrderWithChainedDelays()
     {
         using UdpClient listener = Host.Listen("defautPort");
         Host.LoadMain();
@@ -120,10 +120,10 @@ public class PanelTests
             $"type {Host.Path("SocketCpmponent_0", "tag")} a", $"type {Host.Path("SocketCpmponent_0", "command")} A",
             $"type {Host.Path("SocketCpmponent_1", "tag")} b", $"type {Host.Path("SocketCpmponent_1", "command")} B",
             $"type {Host.Path("MultipleInstructionCpmponent_2", "command")} b-0.3&a-0.2", $"click {Host.Path("MultipleInstructionCpmponent_2", "btnSend")}", "wait 0.35");
-        Assert.Equal("A", Encoding.UTF8.GetString(Host.Receive(listener)));
+        Assert.Equal("B", Encoding.UTF8.GetString(Host.Receive(listener)));
         Assert.Equal(0, listener.Available);
         Host.Do("wait 0.3");
-        Assert.Equal("B", Encoding.UTF8.GetString(Host.Receive(listener)));
+        Assert.Equal("A", Encoding.UTF8.GetString(Host.Receive(listener)));
 
         Host.Do($"type {Host.Path("MultipleInstructionCpmponent_2", "tag")} b", $"click {Host.Path("MultipleInstructionCpmponent_2", "btnSend")}", "wait 0.6");
         Assert.Contains("标签包含在多指令内", Host.Log.ToString());

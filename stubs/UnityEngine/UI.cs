@@ -115,7 +115,7 @@ namespace UnityEngine.Networking
         public string text => task.IsCompletedSuccessfully ? task.Result : null;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly string url;
@@ -125,5 +125,7 @@ namespace UnityEngine.Networking
         UnityWebRequest(string url) => this.url = url;
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
         public void SendWebRequest() => downloadHandler.task = client.GetStringAsync(url);
+        // Nothing to release here: the shared HttpClient holds the connections.
+        public void Dispose() { }
     }
 }
