@@ -20,7 +20,6 @@ public class MultipleInstructionCpmponent : MonoBehaviour
             Destroy(gameObject);
             UnitySingleton<UIMgr>.Instance.ResetComponentName();
         });
-        XmlConfigManager configManager = Singleton<XmlConfigManager>.Instance;
         tag = transform.Find("tag").GetComponent<InputField>();
         tag.text = "New tag";
         markRecv = transform.Find("markRecv").GetComponent<InputField>();
@@ -49,19 +48,19 @@ public class MultipleInstructionCpmponent : MonoBehaviour
     }
     public void Send()
     {
-        List<GameObject> allSecondSerials = UnitySingleton<UIMgr>.Instance.GetAllComponent();
+        List<GameObject> allComponents = UnitySingleton<UIMgr>.Instance.GetAllComponent();
         // Format is "tag-seconds&tag-seconds", e.g. "door-2.5&light-0" fires the "door" component
         // after 2.5 s, then "light" after a further 0.
         List<string> allCommand = command.text.Split("&").ToList();
         List<GameObject> needSendCommandsObjs = new List<GameObject>();
-        List<string> needSendCommands = new List<string>();
+        List<string> needSendTypes = new List<string>();
         List<float> needSendDelays = new List<float>();
         // The outer loop walks the command text, so sends are queued in the order written there.
         for (int j = 0; j < allCommand.Count; j++)
         {
-            for (int i = 0; i < allSecondSerials.Count; i++)
+            for (int i = 0; i < allComponents.Count; i++)
             {
-                string markStr = allSecondSerials[i].transform.Find("tag").GetComponent<InputField>().text;
+                string markStr = allComponents[i].transform.Find("tag").GetComponent<InputField>().text;
                 // 12-10.0 
                 if (allCommand[j].Contains("-"))
                 {
@@ -77,18 +76,17 @@ public class MultipleInstructionCpmponent : MonoBehaviour
                         // the whole send is aborted before anything is queued.
                         if (tag.text == markStrMulti)
                         {
-                            System.DateTime currentTime1 = System.DateTime.Now;
-                            Debug.LogError(currentTime1.ToString("T") + "-->" + " “"+markStrMulti.ChangeColor(ColorType.magenta) + "”标签包含在多指令内");
+                            Debug.LogError(System.DateTime.Now.ToString("T") + "-->" + " “"+markStrMulti.ChangeColor(ColorType.magenta) + "”标签包含在多指令内");
                             return;
                         }
                         // Entries whose seconds do not parse as a float are dropped silently.
                         if (markStrMulti == markStr && float.TryParse(secondsStr, out float delay))
                         {
-                            needSendCommandsObjs.Add(allSecondSerials[i]);
+                            needSendCommandsObjs.Add(allComponents[i]);
                             // The type is read from the object name prefix, e.g.
                             // "SocketCpmponent_3" gives "SocketCpmponent"; the switch below
                             // depends on that naming.
-                            needSendCommands.Add(allSecondSerials[i].name.Split("_")[0]);
+                            needSendTypes.Add(allComponents[i].name.Split("_")[0]);
                             needSendDelays.Add(delay);
                         }
                     }
@@ -98,14 +96,13 @@ public class MultipleInstructionCpmponent : MonoBehaviour
         // Appended delayed calls run one after another, so each delay counts from the previous
         // send, not from the start.
         Sequence sequence = DOTween.Sequence();
-        for (int i = 0; i < needSendCommands.Count; i++)
+        for (int i = 0; i < needSendTypes.Count; i++)
         {
             int index = i;
             // The final true makes the delay ignore Time.timeScale.
             sequence.Append(DOVirtual.DelayedCall(needSendDelays[index], () =>
             {
-                string command = needSendCommands[index];
-                switch (command)
+                switch (needSendTypes[index])
                 {
                     case "SerialPortCpmponent":
                         needSendCommandsObjs[index].GetComponent<SerialPortCpmponent>().Send();
