@@ -26,17 +26,17 @@ public class MultipleInstructionCpmponent : MonoBehaviour
         command = transform.Find("command").GetComponent<InputField>();
         command.text = "";
         transform.Find("btnSend").GetComponent<Button>().onClick.AddListener(Send);
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle += SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle += SendTo;
     }
     private void OnDestroy()
     {
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     private void OnApplicationQuit()
     {
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     public void SendTo(string message)
     {

@@ -40,19 +40,19 @@ public class SerialPortCpmponent : MonoBehaviour
         transform.Find("btnSend").GetComponent<Button>().onClick.AddListener(Send);
         // Every instance listens to all incoming UDP messages; the handler is removed on destroy
         // so a deleted panel does not keep firing.
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle += SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle += SendTo;
     }
     private void OnDestroy()
     {
         // The UDP manager may already be gone during shutdown, so the null check keeps the
         // unsubscribe from throwing.
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     private void OnApplicationQuit()
     {
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     public void SendTo(string message)
     {

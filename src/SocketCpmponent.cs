@@ -36,18 +36,18 @@ public class SocketCpmponent : MonoBehaviour
         command = transform.Find("command").GetComponent<InputField>();
         command.text = "New command";
         transform.Find("btnSend").GetComponent<Button>().onClick.AddListener(Send);
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle += SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle += SendTo;
     }
     private void OnDestroy()
     {
         // Skipped when the UDP manager is already destroyed at shutdown.
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     private void OnApplicationQuit()
     {
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     public void SendTo(string message)
     {

@@ -19,7 +19,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
     private Thread receiveHandle;
     private ConcurrentQueue<string> udpMessage;
 
-    public Action<string> onMessageChangHandle;
+    public Action<string> onMessageChangeHandle;
 
     public string listerIp;
 
@@ -55,13 +55,13 @@ public class UdpMgr : UnitySingleton<UdpMgr>
         {
             try
             {
-                int numClass = udpMessage.Count;
-                for (int i = 0; i < numClass; i++)
+                int messageCount = udpMessage.Count;
+                for (int i = 0; i < messageCount; i++)
                 {
                     if (udpMessage.TryDequeue(out string strLabel))
                     {
                         Debug.Log(DateTime.Now.ToString("T") + "--> 接收到Udp标签: " + CustomTextAttribute.ChangeColor(strLabel, ColorType.yellow));
-                        onMessageChangHandle?.Invoke(strLabel);
+                        onMessageChangeHandle?.Invoke(strLabel);
                     }
                 }
             }
@@ -83,12 +83,12 @@ public class UdpMgr : UnitySingleton<UdpMgr>
 
     public IPAddress GetIp()
     {
-        IPAddress[] iPAddressess = Dns.GetHostAddresses(Dns.GetHostName());
-        for (int i = 0; i < iPAddressess.Length; i++)
+        IPAddress[] addresses = Dns.GetHostAddresses(Dns.GetHostName());
+        for (int i = 0; i < addresses.Length; i++)
         {
-            if (iPAddressess[i].AddressFamily == AddressFamily.InterNetwork && iPAddressess[i].ToString().Contains("192.168."))
+            if (addresses[i].AddressFamily == AddressFamily.InterNetwork && addresses[i].ToString().Contains("192.168."))
             {
-                return iPAddressess[i];
+                return addresses[i];
             }
         }
         return null;
@@ -187,7 +187,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
         try
         {
             //MAC地址一串的字节数组
-            byte[] bytes = strToToHexByte(Mac);
+            byte[] bytes = strToHexByte(Mac);
             bool isAutoGetIpForMac = Singleton<XmlConfigManager>.Instance.GetBool("mac_local_ip_isAutoGet");
             //本地发送udp的ip+端口
             IPEndPoint udpIpEndPoint = new IPEndPoint(IPAddress.Parse(Singleton<XmlConfigManager>.Instance.GetString("mac_local_ip")), Singleton<XmlConfigManager>.Instance.GetInt("mac_local_port"));
@@ -227,7 +227,7 @@ public class UdpMgr : UnitySingleton<UdpMgr>
 
     }
 
-    byte[] strToToHexByte(string hexString)
+    byte[] strToHexByte(string hexString)
     {
 
         //将0-9a-f的字符转换位byte类型的数字

@@ -26,18 +26,18 @@ public class WOLComponent : MonoBehaviour
         // The command field holds the target address, not a command string.
         command.text = "New mac";
         transform.Find("btnSend").GetComponent<Button>().onClick.AddListener(Send);
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle += SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle += SendTo;
     }
     private void OnDestroy()
     {
         // Unsubscribes so a deleted panel stops reacting to UDP messages.
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     private void OnApplicationQuit()
     {
         if (UnitySingleton<UdpMgr>.Instance == null) return;
-        UnitySingleton<UdpMgr>.Instance.onMessageChangHandle -= SendTo;
+        UnitySingleton<UdpMgr>.Instance.onMessageChangeHandle -= SendTo;
     }
     public void SendTo(string message)
     {
