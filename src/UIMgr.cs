@@ -11,7 +11,7 @@ public class UIMgr : UnitySingleton<UIMgr>
 {
     private Dictionary<string, GameObject> componentsPrefab;
     private Button[] btnsCreateComponent;
-    private Transform commponentParent;
+    private Transform componentParent;
     private Scrollbar scrollbar;
     private Dictionary<string, GameObject> componentsEntity;
     private void Awake()
@@ -26,15 +26,15 @@ public class UIMgr : UnitySingleton<UIMgr>
 
         // Prefabs are keyed by their asset name, which must equal both a create button's name and
         // a component class name.
-        GameObject[] temp = Resources.LoadAll<GameObject>("Prefabs/Components");
+        GameObject[] prefabs = Resources.LoadAll<GameObject>("Prefabs/Components");
         componentsPrefab = new Dictionary<string, GameObject>();
-        for (int i = 0; i < temp.Length; i++)
+        for (int i = 0; i < prefabs.Length; i++)
         {
-            componentsPrefab.Add(temp[i].name, temp[i]);
+            componentsPrefab.Add(prefabs[i].name, prefabs[i]);
         }
 
         componentsEntity = new Dictionary<string, GameObject>();
-        commponentParent = transform.Find("Scroll View/Viewport/Content");
+        componentParent = transform.Find("Scroll View/Viewport/Content");
         scrollbar = transform.Find("Scroll View/Scrollbar Vertical").GetComponent<Scrollbar>();
         btnsCreateComponent = transform.Find("CreateComponent").GetComponentsInChildren<Button>();
         for (int i = 0; i < btnsCreateComponent.Length; i++)
@@ -44,7 +44,7 @@ public class UIMgr : UnitySingleton<UIMgr>
             {
                 // Each button's name selects the prefab and, by reflection, the script type to
                 // attach.
-                GameObject newComponent = Instantiate(componentsPrefab[btnsCreateComponent[index].name], commponentParent);
+                GameObject newComponent = Instantiate(componentsPrefab[btnsCreateComponent[index].name], componentParent);
                 // The suffix is the sibling index, e.g. the fourth child becomes
                 // "SocketCpmponent_3"; the part before '_' is read back as the type elsewhere.
                 newComponent.name = btnsCreateComponent[index].name + string.Format("_{0}", newComponent.transform.GetSiblingIndex());
@@ -69,7 +69,7 @@ public class UIMgr : UnitySingleton<UIMgr>
             // A name with no '-' throws here, and an unknown type name throws on the prefab lookup
             // below.
             string jsonName = infos[i].Name.Split('-')[1].Split('_')[0];
-            GameObject newComponent = Instantiate(componentsPrefab[jsonName], commponentParent);
+            GameObject newComponent = Instantiate(componentsPrefab[jsonName], componentParent);
             System.Type type = System.Reflection.Assembly.GetExecutingAssembly().GetType(jsonName);
             // The script is added before the saved values are written, because its Awake fills in
             // defaults that would otherwise overwrite them.
@@ -148,9 +148,9 @@ public class UIMgr : UnitySingleton<UIMgr>
         // Rebuilt from the panel's children so names and dictionary stay in sibling order with no
         // gaps.
         componentsEntity.Clear();
-        for (int i= 0; i < commponentParent.childCount; i++)
+        for (int i= 0; i < componentParent.childCount; i++)
         {
-            Transform comp = commponentParent.GetChild(i);
+            Transform comp = componentParent.GetChild(i);
             string compName=comp.name.Split('_')[0];
             comp.name = compName + "_" + i;
             AddComToDict(comp.name, comp.gameObject);
