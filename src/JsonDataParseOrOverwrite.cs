@@ -25,8 +25,7 @@ public class JsonDataParseOrOverwrite
         sr.Close();
         if (jsonStr != null)
         {
-            T data = JsonConvert.DeserializeObject<T>(jsonStr);
-            return data;
+            return JsonConvert.DeserializeObject<T>(jsonStr);
         }
         else
         {
@@ -61,12 +60,11 @@ public class JsonDataParseOrOverwrite
     /// </summary>
     /// <param name="jsonData"></param>
     /// <returns></returns>
-    public static T GetJsonDataFormString<T>(string jsonData) where T : class
+    public static T GetJsonDataFromString<T>(string jsonData) where T : class
     {
         if (jsonData != null && jsonData != "")
         {
-            T data = JsonConvert.DeserializeObject<T>(jsonData);
-            return data;
+            return JsonConvert.DeserializeObject<T>(jsonData);
         }
         else
         {
@@ -88,8 +86,7 @@ public class JsonDataParseOrOverwrite
         string json = webRequest.downloadHandler.text;
         if (json != null)
         {
-            T data = JsonUtility.FromJson<T>(json);
-            return data;
+            return JsonUtility.FromJson<T>(json);
         }
         else
         {

@@ -66,7 +66,7 @@ public class EffectTests
         JsonDataParseOrOverwrite.OverwriteOrNewJsonData(path, new TagJsonData { tags = new List<TagItem> { new TagItem { tag = "door", markRecv = "open" } } });
         Assert.Equal("open", JsonDataParseOrOverwrite.GetJsonData<TagJsonData>(path).tags[0].markRecv);
         string text = JsonDataParseOrOverwrite.GetJsonFileStringData(path);
-        Assert.Equal("door", JsonDataParseOrOverwrite.GetJsonDataFormString<TagJsonData>(text).tags[0].tag);
+        Assert.Equal("door", JsonDataParseOrOverwrite.GetJsonDataFromString<TagJsonData>(text).tags[0].tag);
 
         Assert.Null(JsonDataParseOrOverwrite.GetJsonData<TagJsonData>(path + ".missing"));
         Assert.Equal("", JsonDataParseOrOverwrite.GetJsonFileStringData(path + ".missing"));
